@@ -96,8 +96,8 @@ namespace BepInExPlugin
                 __instance.InitiateRetract();
                 if (Pull)
                 {
-                    // A pull needs a struck bolt, the setting on and the gun held.
-                    if (__instance.m_firstShotBolt.m_hasStruck && enableStruckFix.Value && __instance.IsHeld) {
+                    // A pull needs the gun held, and a struck bolt only while the setting is on.
+                    if ((__instance.m_firstShotBolt.m_hasStruck || !enableStruckFix.Value) && __instance.IsHeld) {
                         GM.CurrentMovementManager.DelayGround(0.2f);
                         // Hand speed is capped at 4 and scaled by 0.25, so a 10 m/s swing adds an
                         // offset of length 1.

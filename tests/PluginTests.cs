@@ -92,6 +92,9 @@ public class PluginTests
         gun.AttemptRetract(true);
         Gun(new()).AttemptRetract(true);
         Assert.Equal(default, Player.Velocity);
+        Start("[General]\nEnable Struck Fix = false");
+        Gun(new()).AttemptRetract(true);
+        Assert.Equal(new(0, 0, 30), Player.Velocity);
     }
 
     [Fact]
