@@ -74,10 +74,10 @@ namespace BepInExPlugin
                     return false;
                 }
                 
-                Vector3 forward = __instance.m_firstShotBolt.RopePoint.position - __instance.FakeRope.transform.position;
-                __instance.FakeRope.transform.rotation = Quaternion.LookRotation(forward);
+                Vector3 forward = target - pos;
+                __instance.FakeRope.rotation = Quaternion.LookRotation(forward);
                 // The z scale equals the rope length, so a bolt 12 m away gives a z scale of 12.
-                __instance.FakeRope.transform.localScale = new Vector3(1f, 1f, forward.magnitude);
+                __instance.FakeRope.localScale = new Vector3(1f, 1f, forward.magnitude);
                 __instance.FakeRope.gameObject.SetActive(true);
             }
             else {

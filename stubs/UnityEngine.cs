@@ -29,7 +29,6 @@ public class Transform
     public Vector3 position, localScale;
     public Quaternion rotation;
     public Vector3 forward => rotation.forward;
-    public Transform transform => this;
     public GameObject gameObject = new();
 }
 
