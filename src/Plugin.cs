@@ -101,17 +101,17 @@ namespace BepInExPlugin
                         GM.CurrentMovementManager.DelayGround(0.2f);
                         // Hand speed is capped at 4 and scaled by 0.25, so a 10 m/s swing adds an
                         // offset of length 1.
-                        Vector3 velVal = Vector3.ClampMagnitude(__instance.m_hand.Input.VelLinearWorld, 4f) * 0.25f;
-                        GM.CurrentMovementManager.Blast(__instance.FakeRope.forward - velVal, grappleStrength.Value);
+                        Vector3 swingOffset = Vector3.ClampMagnitude(__instance.m_hand.Input.VelLinearWorld, 4f) * 0.25f;
+                        GM.CurrentMovementManager.Blast(__instance.FakeRope.forward - swingOffset, grappleStrength.Value);
                     }
                 }
                 else
                 {
                     if (__instance.m_firstShotBolt.HasStruckLink() && __instance.IsHeld)
                     {
-                        Vector3 velVal = Vector3.ClampMagnitude(__instance.m_hand.Input.VelLinearWorld, 4f) * 0.25f;
+                        Vector3 swingOffset = Vector3.ClampMagnitude(__instance.m_hand.Input.VelLinearWorld, 4f) * 0.25f;
                         // Negated so the struck enemy is pulled toward the gun.
-                        __instance.m_firstShotBolt.PullSosig(-(__instance.FakeRope.forward - velVal));
+                        __instance.m_firstShotBolt.PullSosig(-(__instance.FakeRope.forward - swingOffset));
                     }
                 }
             }
